@@ -6,7 +6,6 @@ using AIEngineLauncher;
 using Newtonsoft.Json.Linq;
 using System.Diagnostics;
 using System.Threading.Tasks;
-using COSXML.Transfer;
 
 namespace AIEngineLauncher.ApiFunction
 {

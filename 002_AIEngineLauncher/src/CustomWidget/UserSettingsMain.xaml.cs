@@ -1,5 +1,4 @@
 using AIEngineLauncher;
-using COSXML.CosException;
 using Newtonsoft.Json;
 using Nakama;
 using System;
