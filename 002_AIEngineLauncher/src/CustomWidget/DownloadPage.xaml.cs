@@ -106,7 +106,7 @@ public partial class DownloadPage : UserControl
         var curVersion = mainWindow!.GetConfigValue(MainpageInstance.localVer ? "Version" : "C_Version");
         string localVersion = mainWindow!.GetConfigValue("LocalVer").ToLower().Equals("true") ? "0.23.55.50819" : "0.00.55.50819";
         if (curVersion != "")
-            mainWindow!.AddConfigItem( curVersion, localVersion);
+            mainWindow!.AddConfigItem(MainpageInstance.localVer ? "Version" : "C_Version", localVersion);
         MainpageInstance.SetVersionText(localVersion);
         // 检查是否下载安装数学插件
         if (actionCompleted)
