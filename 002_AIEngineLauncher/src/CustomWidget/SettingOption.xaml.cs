@@ -25,7 +25,8 @@ namespace AIEngineLauncher.CustomWidget
         public string settingContent;
 
         /// <summary>
-        /// These references are public and are not set in this class.
+        /// These references are public and are not set in this class; hovering the option shows
+        /// settingContent on the page that set one.
         /// </summary>
         public ViewSettingsOptions viewSet;
 
@@ -62,6 +63,9 @@ namespace AIEngineLauncher.CustomWidget
         private void MouseEnterBorder(object sender, MouseEventArgs e)
         {
             OptionBorder.Background = Brushes.White;
+            viewSet?.SetTextContent(settingContent);
+            SystemSet?.SetTextContent(settingContent);
+            SpeechSet?.SetTextContent(settingContent);
         }
         
         private void MourseLeaveBorder(object sender, MouseEventArgs e)

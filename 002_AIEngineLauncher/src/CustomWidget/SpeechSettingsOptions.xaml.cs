@@ -142,7 +142,7 @@ namespace AIEngineLauncher.CustomWidget
         }
         public void SetTextContent(string Str)
         {
-
+            ContentTextBlock.Text = Str;
         }
     }
 }

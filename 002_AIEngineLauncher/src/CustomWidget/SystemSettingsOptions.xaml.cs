@@ -71,7 +71,7 @@ namespace AIEngineLauncher.CustomWidget
         }
         public void SetTextContent(string Str)
         {
-
+            ContentTextBlock.Text = Str;
         }
     }
 }

@@ -120,6 +120,7 @@ namespace AIEngineLauncher.CustomWidget
 
         public void SetTextContent(string Str)
         { 
+            ContentTextBlock.Text = Str;
         }
      
     }
