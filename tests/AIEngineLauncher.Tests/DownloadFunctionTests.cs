@@ -75,7 +75,7 @@ public class DownloadFunctionTests : IDisposable
         var data = new RedownloadData();
 
         Task download = NewDownloadFunction().DownloadFile(server.Url + "pack.zip", folder, null!, cts, data);
-        while (data.LoadedCount < firstChunk) await Task.Delay(10);
+        while (data.LoadedCount < firstChunk && !download.IsCompleted) await Task.Delay(10);
         cts.Cancel();
         await download;
 
