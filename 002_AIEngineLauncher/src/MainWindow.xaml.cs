@@ -156,7 +156,7 @@ namespace AIEngineLauncher
             LoginPanel.Visibility = Visibility.Collapsed;
             if (string.Equals(GetConfigValue("AutoOpen"), "true", StringComparison.OrdinalIgnoreCase))
             {
-                await mainPage.OpenGameButtonDownFunc();
+                _ = mainPage.OpenGameButtonDownFunc();
             }
         }
 

@@ -425,6 +425,14 @@ namespace AIEngineLauncher.CustomWidget
 
         private void SettingButtonDown(object sender, RoutedEventArgs e)
         {
+            // The same button closes the menu when it is open.
+            if (UninstallMenu.Visibility == Visibility.Visible)
+            {
+                UninstallMenu.Visibility = Visibility.Collapsed;
+                e.Handled = true;
+                return;
+            }
+
             string? path = mainWindow.GetConfigValue(localVer ? "FilePath" : "C_FilePath");
             Trace.WriteLine(path);
 
