@@ -60,6 +60,21 @@ public class DownloadFunctionTests : IDisposable
     }
 
     [Fact]
+    public async Task ServerThatIgnoresTheRangeHasItsWholeFileWrittenFromByteZero()
+    {
+        File.WriteAllBytes(FilePath, new byte[3 * MB]);
+        using var server = new TestServer(async (context, _) =>
+        {
+            context.Response.ContentLength64 = served.Length;
+            await context.Response.OutputStream.WriteAsync(served);
+        });
+
+        await Download(server);
+
+        Assert.Equal(served, File.ReadAllBytes(FilePath));
+    }
+
+    [Fact]
     public async Task CancelledDownloadReturnsQuietlyAndKeepsBytesWritten()
     {
         const int firstChunk = 64 * 1024;
@@ -84,7 +99,7 @@ public class DownloadFunctionTests : IDisposable
     }
 
     [Fact]
-    public async Task NotFoundThrowsNothingAndWritesNoFile()
+    public async Task NotFoundThrowsAndWritesNoFile()
     {
         using var server = new TestServer((context, _) =>
         {
@@ -92,7 +107,7 @@ public class DownloadFunctionTests : IDisposable
             return Task.CompletedTask;
         });
 
-        await Download(server);
+        await Assert.ThrowsAsync<HttpRequestException>(() => Download(server));
 
         Assert.False(File.Exists(FilePath));
     }

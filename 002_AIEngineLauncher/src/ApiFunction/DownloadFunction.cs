@@ -105,6 +105,12 @@ namespace AIEngineLauncher.ApiFunction
                     // 从响应头中获取文件总字节数
                     var totalLength = response.Content.Headers.ContentLength ?? -1;
 
+                    // A server that ignores the Range header answers 200 with the whole file, so
+                    // writing starts again at byte 0.
+                    if (response.StatusCode != System.Net.HttpStatusCode.PartialContent)
+                    {
+                        data.LoadedCount = 0;
+                    }
 
                     // OpenOrCreate keeps existing bytes so a resumed download appends instead of
                     // starting over.
@@ -272,13 +278,15 @@ namespace AIEngineLauncher.ApiFunction
             }
             catch (HttpRequestException ex)
             {
-                // Network and cancel errors are only traced and not rethrown, so callers cannot
-                // tell a failure from a finished download by the returned task alone.
+                // Network errors and timeouts are traced and rethrown, so the caller does not take
+                // a failed download for a finished one.
                 System.Diagnostics.Trace.WriteLine("网络请求异常：" + ex.Message);
+                throw;
             }
             catch (TaskCanceledException ex)
             {
                 System.Diagnostics.Trace.WriteLine("任务取消异常：" + ex.Message);
+                throw;
             }
         }
 
