@@ -156,7 +156,7 @@ namespace AIEngineLauncher
             LoginPanel.Visibility = Visibility.Collapsed;
             if (string.Equals(GetConfigValue("AutoOpen"), "true", StringComparison.OrdinalIgnoreCase))
             {
-                _ = mainPage.OpenGameButtonDownFunc();
+                mainPage.ShowTaskError(mainPage.OpenGameButtonDownFunc());
             }
         }
 

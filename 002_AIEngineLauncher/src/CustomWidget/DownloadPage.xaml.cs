@@ -64,7 +64,7 @@ public partial class DownloadPage : UserControl
             var speed = Math.Round(p.Progress, 1);
             MainpageInstance!.StateTextBlock.Text = "下载中"; 
             MainpageInstance!.PercentTextBlock.Text = $"{speed:0.0}%";
-            var sp = Math.Round(p.Speed / 1024 / 1024, 2);
+            var sp = p.Speed / 1024 / 1024;
             var tip = "MB/s";
             if (sp < 1) { sp *= 1024; tip = "KB/s"; }
             MainpageInstance!.SpeedTextBlock.Text = $"{sp:0.00}{tip}";
@@ -117,17 +117,20 @@ public partial class DownloadPage : UserControl
                 if (mbResult == MessageBoxResult.Yes)
                 {
                     MainpageInstance!.DownloadMath();
-                    MainpageInstance!.OpenGameButtonDownFunc();
+                    MainpageInstance!.ShowTaskError(MainpageInstance!.OpenGameButtonDownFunc());
                 }
                 else
                 {
-                    MainpageInstance!.OpenGameButtonDownFunc();
+                    MainpageInstance!.ShowTaskError(MainpageInstance!.OpenGameButtonDownFunc());
                 }
                 CloseSelf();
                 return;
             }
         }
-        LoadAndCheckVersionInfo();
+        await LoadAndCheckVersionInfo();
+        // A paused update keeps the download state, so the same button resumes it.
+        if (updataLoadedData.LoadedCount > 0)
+            return;
         await task;
         MainpageInstance.CloseDownloadState();
     }
@@ -167,7 +170,7 @@ public partial class DownloadPage : UserControl
                     var speed = Math.Round(p.Progress, 1);
                     MainpageInstance.PercentTextBlock.Text = $"{speed:0.0}%";
                     MainpageInstance!.StateTextBlock.Text = $"更新中";
-                    var sp = Math.Round(p.Speed / 1024 / 1024, 2);
+                    var sp = p.Speed / 1024 / 1024;
                     var tip = "MB/s";
                     if (sp < 1)
                     {
@@ -296,7 +299,8 @@ public partial class DownloadPage : UserControl
                         {
                             entry.ExtractToFile(destinationFile, true);
                         }
-                        catch { continue; }
+                        // 文件夹条目无法写成文件，跳过；其余条目解压失败时抛给调用方
+                        catch when (entry.Name == "") { continue; }
 
                         done += entry.CompressedLength;
                         double progress = Math.Round((double)done / total * 100, 2);
@@ -333,7 +337,7 @@ public partial class DownloadPage : UserControl
             if (!isUpdataing)
             {
                 isUpdataing = true;
-                LoadAndCheckVersionInfo();
+                MainpageInstance!.ShowTaskError(LoadAndCheckVersionInfo());
             }
             else
             {
@@ -376,7 +380,7 @@ public partial class DownloadPage : UserControl
                             itemLink = itemLink.Replace(target, replacement);
                         }
                     }
-                    DownloadItem(LocalPath, itemLink);
+                    MainpageInstance.ShowTaskError(DownloadItem(LocalPath, itemLink));
                     
                 }
                 else

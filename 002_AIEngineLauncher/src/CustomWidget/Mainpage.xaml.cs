@@ -415,7 +415,25 @@ namespace AIEngineLauncher.CustomWidget
         private void OpenGameButtonDown(object sender, RoutedEventArgs e)
         {
             // 异步调用异步方法
-            _ = OpenGameButtonDownFunc();
+            ShowTaskError(OpenGameButtonDownFunc());
+        }
+
+        /// <summary>
+        /// Awaits an install, update or start that its caller does not wait for: a failure is
+        /// shown and the start button comes back in place of the download state.
+        /// </summary>
+        public async void ShowTaskError(Task task)
+        {
+            try
+            {
+                await task;
+            }
+            catch (Exception ex)
+            {
+                mainWindow.Downloading = false;
+                MessageBox.Show("操作失败：" + ex.Message, "错误", MessageBoxButton.OK, MessageBoxImage.Error);
+                CloseDownloadState();
+            }
         }
 
         public void ClearDownloadPage()
