@@ -90,8 +90,8 @@ namespace AIEngineLauncher.CustomWidget
 
                     JObject jsonObject = JObject.Parse(response);
 
-                    // Only the presence of "code" is checked, not its value.
-                    if(jsonObject.ContainsKey("code"))
+                    // Only code 1 carries data; any other answer is traced as a failure.
+                    if(jsonObject.ContainsKey("code") && jsonObject["code"].ToString() == "1")
                     {
                         var msgItem = JObject.Parse(jsonObject["data"].ToString());
                         // A serialized empty array such as "[]" has fewer than five characters, so
@@ -104,9 +104,8 @@ namespace AIEngineLauncher.CustomWidget
                                 NewsItem newsItem = new NewsItem();
                                 newsItem.Title = jsonArray[0]["title"].ToString();
                                 // The server time must match "yyyy-MM-dd HH:mm" exactly, or
-                                // ParseExact throws a FormatException. Only ApiResponseException
-                                // is caught below. Example: "2024-03-05 14:30" is shown as
-                                // "03/05".
+                                // ParseExact throws a FormatException, which is traced below.
+                                // Example: "2024-03-05 14:30" is shown as "03/05".
                                 DateTime dateTime = DateTime.ParseExact(jsonArray[0]["published_time"].ToString(), "yyyy-MM-dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
                                 string formattedDate = dateTime.ToString("MM/dd");
                                 newsItem.Time = formattedDate;
@@ -145,7 +144,7 @@ namespace AIEngineLauncher.CustomWidget
                     
                 }
             }
-            catch (Nakama.ApiResponseException ex)
+            catch (Exception ex)
             {
                 Trace.WriteLine($"{ex}");
                 return;
@@ -159,6 +158,11 @@ namespace AIEngineLauncher.CustomWidget
         {
             if (!newsDict.TryGetValue(key, out NewsItem newsItem))
             {
+                // Nothing cached for this tab: both rows are blanked, not left with another tab's news.
+                foreach (var item in newsOptionsArray)
+                {
+                    item.SetNewInfo("", "", "null");
+                }
                 return;
             }
 
