@@ -1,5 +1,5 @@
 using Microsoft.Win32;
-using System.Reflection;
+using System;
 
 namespace AIEngineLauncher.ApiFunction
 {
@@ -14,7 +14,7 @@ namespace AIEngineLauncher.ApiFunction
         public static void SetStartup(bool enable)
         {
             string appName = "无尽探寻者启动器";
-            string appPath = Assembly.GetExecutingAssembly().Location;
+            string appPath = Environment.ProcessPath!;
 
             using (RegistryKey key = Registry.CurrentUser.OpenSubKey(RUN_LOCATION, true))
             {

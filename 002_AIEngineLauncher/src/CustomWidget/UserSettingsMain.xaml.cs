@@ -107,33 +107,34 @@ namespace AIEngineLauncher.CustomWidget
 
         #region 按钮鼠标交互逻辑
         /// <summary>
-        /// Hover effects skip the selected page so its highlight is not dimmed or cleared.
+        /// Hover effects skip the selected page so its highlight is not dimmed or cleared. Each gets a
+        /// new brush: the Brushes the buttons hold are frozen and their Opacity can't be set.
         /// </summary>
         private void SystemSettingsButtonEnter(object sender, MouseEventArgs e)
         {
             if (Page == 0)
                 return;
-            SystemButton.Background.Opacity = 0.5;
+            SystemButton.Background = new SolidColorBrush(Colors.White) { Opacity = 0.5 };
         }
 
         private void SystemSettingsButtonLeave(object sender, MouseEventArgs e)
         {
             if (Page == 0)
                 return;
-            SystemButton.Background.Opacity = 0.0;
+            SystemButton.Background = new SolidColorBrush(Colors.White) { Opacity = 0.0 };
         }
         private void ViewSettingsButtonEnter(object sender, MouseEventArgs e)
         {
             if (Page == 1)
                 return;
-            ViewButton.Background.Opacity = 0.5;
+            ViewButton.Background = new SolidColorBrush(Colors.White) { Opacity = 0.5 };
         }
 
         private void ViewSettingsButtonLeave(object sender, MouseEventArgs e)
         {
             if (Page == 1)
                 return;
-            ViewButton.Background.Opacity = 0.0;
+            ViewButton.Background = new SolidColorBrush(Colors.White) { Opacity = 0.0 };
         }
         #endregion
 
