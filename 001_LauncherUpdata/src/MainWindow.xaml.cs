@@ -58,14 +58,14 @@ namespace LauncherUpdata
                 {
                     TotalFileSize *= 1024;
                 }
-                double NetworkSpeed = Math.Round( p.Speed / 1024.0 / 1024.0,2);
+                double NetworkSpeed = p.Speed / 1024.0 / 1024.0;
                 string Unit = "MB/s";
                 if (NetworkSpeed < 1)
                 {
                     NetworkSpeed *= 1024;
                     Unit = "KB/s";
                 }
-                ActionNameInfo.Text = "正在下载更新包..."+( NetworkSpeed).ToString()+ Unit;
+                ActionNameInfo.Text = "正在下载更新包..."+Math.Round(NetworkSpeed,2).ToString()+ Unit;
             });
 
            
@@ -77,7 +77,13 @@ namespace LauncherUpdata
             {
                 File.Delete(zipPath);
             }
-            DownloadUpdataPak(DownloadProgress);
+            // 更新失败时提示，仍启动原有的启动器并关闭更新程序
+            DownloadUpdataPak(DownloadProgress).ContinueWith(t =>
+            {
+                MessageBox.Show("更新失败：" + t.Exception!.GetBaseException().Message);
+                ShellExecute(IntPtr.Zero, "open", parentDirectory + "\\AIEngineLauncher.exe", "", parentDirectory, 1);
+                this.Close();
+            }, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
 
         }
 
@@ -200,12 +206,16 @@ namespace LauncherUpdata
                                                 DateTime nowTime = DateTime.Now; //当前时间
                                                 long tmpReadLength = readLength;//当前下载文件大小
                                                                                 //计算瞬时速度：（当前文件大小-前一次计算的文件大小）/间隔时间
-                                                double Speedss = (tmpReadLength - previousReadLength) / (nowTime - previousTime).TotalSeconds;
-                                                report.Speed = Speedss;
+                                                //间隔为0时（时钟精度内）不计算，字节计入下一次
+                                                if (nowTime > previousTime)
+                                                {
+                                                    double Speedss = (tmpReadLength - previousReadLength) / (nowTime - previousTime).TotalSeconds;
+                                                    report.Speed = Speedss;
 
-                                                //更新记录数据
-                                                previousTime = nowTime;
-                                                previousReadLength = tmpReadLength;
+                                                    //更新记录数据
+                                                    previousTime = nowTime;
+                                                    previousReadLength = tmpReadLength;
+                                                }
 
                                                 //预估剩余时间
                                                 double remainingProgress = 100 - report.Progress;
@@ -241,10 +251,12 @@ namespace LauncherUpdata
                 catch (HttpRequestException ex)
                 {
                     Trace.WriteLine("网络请求异常：" + ex.Message);
+                    throw;
                 }
                 catch (TaskCanceledException ex)
                 {
                     Trace.WriteLine("任务取消异常：" + ex.Message);
+                    throw;
                 }
 
                 var Progressaa = new Progress<double>(Report =>
@@ -355,6 +367,7 @@ namespace LauncherUpdata
                     // 更新配置项
                     config.AppSettings.Settings["FilePath"].Value = destinationPath;
                 }
+                config.Save(ConfigurationSaveMode.Modified);
                 archive.Dispose();
             }
 
