@@ -48,16 +48,6 @@ namespace LauncherUpdata
                 PercentText.Text=Progress.ToString()+ "%";
 
                 //下载速度
-                double TotalFileSize = p.Downloaded / 1024.0 / 1024.0 / 1024.0;
-                double downloadProgressSize =p.Total / 1024.0 / 1024.0 / 1024.0;
-                if(downloadProgressSize<1) 
-                {
-                    downloadProgressSize *= 1024;
-                }
-                if( TotalFileSize<1)
-                {
-                    TotalFileSize *= 1024;
-                }
                 double NetworkSpeed = p.Speed / 1024.0 / 1024.0;
                 string Unit = "MB/s";
                 if (NetworkSpeed < 1)
@@ -193,7 +183,7 @@ namespace LauncherUpdata
                                         if (totalLength > 0)
                                         {
                                             //计算进度（百分比）
-                                            double progress = Math.Round(((double)readLength * 100.0) / totalLength, 2);
+                                            double progress = Math.Round((readLength * 100.0) / totalLength, 2);
                                             //当进度改变时收集参数
                                             if (progress != report.Progress)
                                             {
@@ -204,17 +194,15 @@ namespace LauncherUpdata
 
                                                 //下载速度
                                                 DateTime nowTime = DateTime.Now; //当前时间
-                                                long tmpReadLength = readLength;//当前下载文件大小
-                                                                                //计算瞬时速度：（当前文件大小-前一次计算的文件大小）/间隔时间
+                                                //计算瞬时速度：（当前文件大小-前一次计算的文件大小）/间隔时间
                                                 //间隔为0时（时钟精度内）不计算，字节计入下一次
                                                 if (nowTime > previousTime)
                                                 {
-                                                    double Speedss = (tmpReadLength - previousReadLength) / (nowTime - previousTime).TotalSeconds;
-                                                    report.Speed = Speedss;
+                                                    report.Speed = (readLength - previousReadLength) / (nowTime - previousTime).TotalSeconds;
 
                                                     //更新记录数据
                                                     previousTime = nowTime;
-                                                    previousReadLength = tmpReadLength;
+                                                    previousReadLength = readLength;
                                                 }
 
                                                 //预估剩余时间
@@ -222,8 +210,8 @@ namespace LauncherUpdata
                                                 report.Remaining = TimeSpan.FromSeconds(remainingProgress / (report.Progress / (nowTime - downloadStartTime).TotalSeconds));
 
                                                 //当事件触发时间间隔大于500毫秒在调用一次，控制调用频率
-                                                double reportIntervalMillis = (nowTime - lastReportTime).TotalSeconds;
-                                                if (reportIntervalMillis >= 0.5)
+                                                double reportIntervalSeconds = (nowTime - lastReportTime).TotalSeconds;
+                                                if (reportIntervalSeconds >= 0.5)
                                                 {
                                                     DownloadProgress?.Report(report);
                                                     lastReportTime = nowTime;
@@ -259,7 +247,7 @@ namespace LauncherUpdata
                     throw;
                 }
 
-                var Progressaa = new Progress<double>(Report =>
+                var unzipProgress = new Progress<double>(Report =>
                 {
                     // 更新进度条显示
                     progressBar.Value = Report;
@@ -276,7 +264,7 @@ namespace LauncherUpdata
                 string grandParentDirectory = Directory.GetParent(parentDirectory).FullName;
 
                 // 在新线程中执行文件解压操作
-                await Task.Run(() => UnzipFileAsync(parentDirectory + "\\Updata.zip", grandParentDirectory, Progressaa));
+                await Task.Run(() => UnzipFileAsync(parentDirectory + "\\Updata.zip", grandParentDirectory, unzipProgress));
 
                 // 启动exe程序
                 await Task.Delay(500);
