@@ -28,7 +28,6 @@ namespace AIEngineLauncher.ApiFunction
             softType = type;
 
             currentClientVersion = new Version(currentVersion);
-            HttpClient httpClient = new HttpClient();
 
             try
             {
@@ -84,14 +83,14 @@ namespace AIEngineLauncher.ApiFunction
             {
                 if (json["code"].ToString() == "1")
                 {
-                    JArray SendInfodata = JArray.Parse(json["data"].ToString());
+                    JArray versionArray = JArray.Parse(json["data"].ToString());
 
-                    for (int i = 0; i < SendInfodata.Count; i++)
+                    for (int i = 0; i < versionArray.Count; i++)
                     {
-                        JObject Updata = JObject.Parse(SendInfodata[i].ToString());
+                        JObject versionInfo = JObject.Parse(versionArray[i].ToString());
 
-                        string lastVersion = Updata["version"]?.ToString();
-                        string url = Updata["downUrl"]?.ToString();
+                        string lastVersion = versionInfo["version"]?.ToString();
+                        string url = versionInfo["downUrl"]?.ToString();
                         if(lastVersion != null)
                         {
                             if (url == null)
@@ -114,9 +113,7 @@ namespace AIEngineLauncher.ApiFunction
                                 versionUrl queueItem;
 
                                 //0.28.37.7819
-                                string tempstr = $"{lv.Major}.{lv.Minor.ToString("D2")}.{lv.Build}.{lv.Revision}";
-
-                                queueItem.version = tempstr;
+                                queueItem.version = $"{lv.Major}.{lv.Minor.ToString("D2")}.{lv.Build}.{lv.Revision}";
                                 queueItem.url = url;
                                 updataUrlQueue.Enqueue(queueItem);
                                 needUpdata = true;

@@ -142,7 +142,7 @@ namespace AIEngineLauncher.ApiFunction
                             // 初始化进度报告时间
                             var report = new DownloadProgressReport();
                             DateTime lastReportTime = DateTime.Now;
-                            int speedTimes = 0; 
+                            int speedIndex = 0; 
                             // Speed is averaged over a ring of the last 10 reports, about 5
                             // seconds at one report per 0.5 s.
                             const int speedNum = 10;
@@ -217,36 +217,35 @@ namespace AIEngineLauncher.ApiFunction
                                                 report.Downloaded = readLength;
                                                 report.Total = totalLength;                                                
 
-                                                speedLastTime[speedTimes] = currentTime;
-                                                speedReadLength[speedTimes] = readLength;
+                                                speedLastTime[speedIndex] = currentTime;
+                                                speedReadLength[speedIndex] = readLength;
 
                                                 // The slot after the current one holds the oldest
                                                 // sample in the ring, so the speed covers the widest
                                                 // window available.
-                                                int checkTime = speedTimes + 1;
+                                                int oldestIndex = speedIndex + 1;
 
-                                                if(checkTime >= speedNum)
+                                                if(oldestIndex >= speedNum)
                                                 {
-                                                    checkTime = 0;
+                                                    oldestIndex = 0;
                                                 }
 
                                                 // Example: 3 MB now and 1 MB in the oldest slot, 4 s
                                                 // apart, gives a speed of 0.5 MB per second.
-                                                var downloadedInInterval = speedReadLength[speedTimes] - speedReadLength[checkTime];
-                                                var interval = currentTime - speedLastTime[checkTime];
+                                                var downloadedInInterval = speedReadLength[speedIndex] - speedReadLength[oldestIndex];
+                                                var interval = currentTime - speedLastTime[oldestIndex];
 
 
                                                 // 计算下载速度
                                                 if (interval.TotalSeconds > 0)
                                                 {
-                                                    var speed = downloadedInInterval / interval.TotalSeconds;
-                                                    report.Speed = speed;
+                                                    report.Speed = downloadedInInterval / interval.TotalSeconds;
                                                 }
-                                                speedTimes++;
+                                                speedIndex++;
 
-                                                if (speedTimes >= speedNum)
+                                                if (speedIndex >= speedNum)
                                                 {
-                                                    speedTimes = 0;
+                                                    speedIndex = 0;
                                                 }
 
                                                 //计算剩余下载时间

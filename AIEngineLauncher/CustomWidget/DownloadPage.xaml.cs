@@ -12,7 +12,7 @@ using System.Windows.Input;
 using AIEngineLauncher.ApiFunction;
 using IOPath = System.IO.Path;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
-using MOut = System.Windows.MessageBox;
+using MessageBox = System.Windows.MessageBox;
 using Trace = System.Diagnostics.Trace;
 using UserControl = System.Windows.Controls.UserControl;
 
@@ -61,13 +61,13 @@ public partial class DownloadPage : UserControl
         MainpageInstance?.ShowDownloadState();
         IProgress<DownloadProgressReport> DownloadProgress = new Progress<DownloadProgressReport>((p) =>
         {
-            var speed = Math.Round(p.Progress, 1);
+            var progress = Math.Round(p.Progress, 1);
             MainpageInstance!.StateTextBlock.Text = "下载中"; 
-            MainpageInstance!.PercentTextBlock.Text = $"{speed:0.0}%";
-            var sp = p.Speed / 1024 / 1024;
-            var tip = "MB/s";
-            if (sp < 1) { sp *= 1024; tip = "KB/s"; }
-            MainpageInstance!.SpeedTextBlock.Text = $"{sp:0.00}{tip}";
+            MainpageInstance!.PercentTextBlock.Text = $"{progress:0.0}%";
+            var speed = p.Speed / 1024 / 1024;
+            var unit = "MB/s";
+            if (speed < 1) { speed *= 1024; unit = "KB/s"; }
+            MainpageInstance!.SpeedTextBlock.Text = $"{speed:0.00}{unit}";
 
             var hours = p.Remaining.Hours; var minutes = p.Remaining.Minutes; var seconds = p.Remaining.Seconds;
             MainpageInstance.TimeTextBlock.Text = $"{hours}:{minutes.ToString().PadLeft(2, '0')}:{seconds.ToString().PadLeft(2, '0')}";
@@ -88,8 +88,6 @@ public partial class DownloadPage : UserControl
         await Task.Delay(3000);
         Progress<UnzipReport> UnzipProgress = new Progress<UnzipReport>((p) =>
         {
-            double unzipSize = Math.Round(p.Unziped/1024.0/1024.0,2);
-            double totalSize = Math.Round(p.Total/1024.0/1024.0,2);
             MainpageInstance!.PercentTextBlock.Text =$"{p.Progress:0.0}%";
         });
                     
@@ -99,8 +97,7 @@ public partial class DownloadPage : UserControl
         MainpageInstance.SpeedTextBlock.Text = "";
         MainpageInstance.StateTextBlock.Text = "正在安装"; 
         MainpageInstance.PercentTextBlock.Text = "0.0%";
-        var task = Task.Run(() => { return UnzipFileAsync(LocalPath+fileName, LocalPath, UnzipProgress); });
-        await task;
+        await Task.Run(() => { return UnzipFileAsync(LocalPath+fileName, LocalPath, UnzipProgress); });
         mainWindow!.AddConfigItem(MainpageInstance.localVer ? "FilePath" : "C_FilePath", LocalPath);
         // 获取最新版本号
         var curVersion = mainWindow!.GetConfigValue(MainpageInstance.localVer ? "Version" : "C_Version");
@@ -113,7 +110,7 @@ public partial class DownloadPage : UserControl
         {
             if (MathPluginCheckBox.IsChecked == true)
             {
-                var mbResult = MOut.Show("是否安装数学绘图模块？", "", MessageBoxButton.YesNo, MessageBoxImage.Information);
+                var mbResult = MessageBox.Show("是否安装数学绘图模块？", "", MessageBoxButton.YesNo, MessageBoxImage.Information);
                 if (mbResult == MessageBoxResult.Yes)
                 {
                     MainpageInstance!.DownloadMath();
@@ -131,7 +128,6 @@ public partial class DownloadPage : UserControl
         // A paused update keeps the download state, so the same button resumes it.
         if (updataLoadedData.LoadedCount > 0)
             return;
-        await task;
         MainpageInstance.CloseDownloadState();
     }
 
@@ -167,18 +163,18 @@ public partial class DownloadPage : UserControl
                 var fileName = $@"\{IOPath.GetFileName(new Uri(downloadUrl).LocalPath)}";
                 IProgress<DownloadProgressReport> DownloadProgress = new Progress<DownloadProgressReport>((p) =>
                 {
-                    var speed = Math.Round(p.Progress, 1);
-                    MainpageInstance.PercentTextBlock.Text = $"{speed:0.0}%";
+                    var progress = Math.Round(p.Progress, 1);
+                    MainpageInstance.PercentTextBlock.Text = $"{progress:0.0}%";
                     MainpageInstance!.StateTextBlock.Text = $"更新中";
-                    var sp = p.Speed / 1024 / 1024;
-                    var tip = "MB/s";
-                    if (sp < 1)
+                    var speed = p.Speed / 1024 / 1024;
+                    var unit = "MB/s";
+                    if (speed < 1)
                     {
-                        sp *= 1024;
-                        tip = "KB/s";
+                        speed *= 1024;
+                        unit = "KB/s";
                     }
 
-                    MainpageInstance!.SpeedTextBlock.Text = $"{sp:0.0}{tip}";
+                    MainpageInstance!.SpeedTextBlock.Text = $"{speed:0.0}{unit}";
 
                     var hours = p.Remaining.Hours;
                     var minutes = p.Remaining.Minutes;
@@ -202,7 +198,7 @@ public partial class DownloadPage : UserControl
                     if (probe.Type != CloudflareProbe.ResultType.Success)
                     {
                         MainpageInstance.DownCloudFlare = false;
-                        MOut.Show("下载功能仅对订阅用户开放，请订阅或充值后再下载", "温馨提示", MessageBoxButton.OK, MessageBoxImage.Warning);
+                        MessageBox.Show("下载功能仅对订阅用户开放，请订阅或充值后再下载", "温馨提示", MessageBoxButton.OK, MessageBoxImage.Warning);
                         return;
                     }
                 }
@@ -222,8 +218,6 @@ public partial class DownloadPage : UserControl
                 await Task.Delay(2000);
                 Progress<UnzipReport> UnzipProgress = new Progress<UnzipReport>((p) =>
                 {
-                    double unzipSize = Math.Round(p.Unziped/1024.0/1024.0,2);
-                    double totalSize = Math.Round(p.Total/1024.0/1024.0,2);
                     MainpageInstance!.PercentTextBlock.Text =$"{p.Progress:0.0}%";
                 });
                 
@@ -239,7 +233,7 @@ public partial class DownloadPage : UserControl
                 MainpageInstance.SpeedTextBlock.Text = "";
                 MainpageInstance.TimeTextBlock.Text = "";
                 await currentDecompress; 
-                // 2. 本地读取配置中的版本
+                // 本地读取配置中的版本
                 currentVer = checkVersion.lastVersion;
                 mainWindow!.AddConfigItem(MainpageInstance!.localVer ? "Version" : "C_Version", currentVer);
                 mainWindow!.AddConfigItem(MainpageInstance!.localVer ? "FilePath" : "C_FilePath", localPath);
@@ -362,15 +356,15 @@ public partial class DownloadPage : UserControl
             // 如果该文件夹存在则进行文件资源下载
             if (Directory.Exists(LocalPath))
             {
-                string baseUrl = "https://downloads.launcher-files.example/local/AI%E6%95%B0%E6%99%BA%E8%AF%BE%E5%A0%82.zip";
-                string cloudVer = "https://downloads.launcher-files.example/cloud/AI%E6%95%B0%E6%99%BA%E8%AF%BE%E5%A0%82_C.zip";
-                // 1. 先保存路径
+                string localUrl = "https://downloads.launcher-files.example/local/AI%E6%95%B0%E6%99%BA%E8%AF%BE%E5%A0%82.zip";
+                string cloudUrl = "https://downloads.launcher-files.example/cloud/AI%E6%95%B0%E6%99%BA%E8%AF%BE%E5%A0%82_C.zip";
+                // 先保存路径
                 mainWindow!.AddConfigItem(MainpageInstance!.localVer ? "FilePath" : "C_FilePath", LocalPath);
                 // 开始下载
                 if (!isDownloading)
                 {
                     isDownloading = true;
-                    var itemLink = MainpageInstance.localVer ? baseUrl : cloudVer;;
+                    var itemLink = MainpageInstance.localVer ? localUrl : cloudUrl;
                     if (!mainWindow!.IsForeignNetwork())
                     {
                         if (mainWindow!.isStudent  || mainWindow!.isTeacher || mainWindow!.isCreator)
@@ -391,7 +385,7 @@ public partial class DownloadPage : UserControl
             }
             else
             {
-                MOut.Show("安装路径不正，请重新选择\n" + LocalPath, "安装失败", MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show("安装路径不正，请重新选择\n" + LocalPath, "安装失败", MessageBoxButton.OK, MessageBoxImage.Warning);
             }
         }
         else
