@@ -47,8 +47,8 @@ namespace AIEngineLauncher.CustomWidget
             InitializeComponent();
             InitImageList();
             mainWindow = outMainWindow;
-            string? check_local = mainWindow.GetConfigValue("LocalVer");
-            if (check_local == null)
+            string? localVerValue = mainWindow.GetConfigValue("LocalVer");
+            if (localVerValue == null)
             {
                 localVer = true;
             }
@@ -56,12 +56,12 @@ namespace AIEngineLauncher.CustomWidget
             {
                 // Any value other than exactly "true" selects the cloud variant, including "True".
                 // A missing key selects the local variant.
-                localVer = check_local.Equals("true");
+                localVer = localVerValue.Equals("true");
             }
             UninstallMenu.mainPage = this;
             // This must run after mainWindow and localVer are set, because it reads the config
             // through them.
-            UpdataProgremIsExitst();
+            RefreshInstallState();
         }
 
         /// <summary>
@@ -96,19 +96,19 @@ namespace AIEngineLauncher.CustomWidget
         }
 
         private Nakama.ISession? outSession;
-        private Process? process1 = null;
-        private Process? process2 = null;
-        private Process? process3 = null;  // TTS服务的进程
+        private Process? asrProcess = null;
+        private Process? clientProcess = null;
+        private Process? ttsProcess = null;  // TTS服务的进程
 
         //更新程序是否存在，存在才会改变按钮字体和当前版本文字
-        public void UpdataProgremIsExitst()
+        public void RefreshInstallState()
         {
             // The local and cloud variants use separate config keys and separate install folders,
             // "AI数智课堂" and "AI数智课堂_C". Every path built in this class picks between them with
             // localVer.
-            string? path1 = mainWindow.GetConfigValue(localVer ? "FilePath" : "C_FilePath");
+            string? installPath = mainWindow.GetConfigValue(localVer ? "FilePath" : "C_FilePath");
 
-            if (File.Exists(path1 + (localVer ? @"\AI数智课堂\Client\T.exe" : @"\AI数智课堂_C\Client\T.exe")))
+            if (File.Exists(installPath + (localVer ? @"\AI数智课堂\Client\T.exe" : @"\AI数智课堂_C\Client\T.exe")))
             {
                 MainButtonTextBlock.Text = @"开  始  探  险";
             }
@@ -117,16 +117,16 @@ namespace AIEngineLauncher.CustomWidget
                 MainButtonTextBlock.Text = localVer ? @"获 取 本 地 应 用" : @"获 取 云 端 应 用";
             }
 
-            string tempVer = "Version";
+            string versionKey = "Version";
 
             if (!localVer)
-                tempVer = "C_Version";
+                versionKey = "C_Version";
 
-            string version = mainWindow.GetConfigValue(tempVer);
+            string version = mainWindow.GetConfigValue(versionKey);
 
             // The version line is shown whenever an install path is configured, even if the client
             // executable is missing. A missing version value then shows only the label.
-            if (!string.IsNullOrEmpty(path1))
+            if (!string.IsNullOrEmpty(installPath))
             {
                 VersionCodeTextBlock.Text = @"当前版本: " + version;
             }
@@ -266,30 +266,30 @@ namespace AIEngineLauncher.CustomWidget
                         if (localVer)
                         {
                             // --- 启动强制使用本地推理的ASR Python 服务程序 ---
-                            process1 = new Process();
+                            asrProcess = new Process();
 
                             string asrPath = path + @"\AI数智课堂\Local_AI_Server\无尽探寻者本地推理_ASR服务.exe";
 
                             Trace.WriteLine("asrPath---" + asrPath);
 
-                            process1.StartInfo.FileName = asrPath;
-                            process1.StartInfo.WorkingDirectory = path + @"\AI数智课堂\Local_AI_Server";
-                            process1.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
+                            asrProcess.StartInfo.FileName = asrPath;
+                            asrProcess.StartInfo.WorkingDirectory = path + @"\AI数智课堂\Local_AI_Server";
+                            asrProcess.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
 
-                            process1.Start();
+                            asrProcess.Start();
 
                             // --- 启动强制使用本地推理的TTS Python 服务程序 ---
-                            process3 = new Process();
+                            ttsProcess = new Process();
 
                             string ttsPath = path + @"\AI数智课堂\Local_AI_Server\无尽探寻者本地推理_TTS服务.exe";
 
                             Trace.WriteLine("ttsPath---" + ttsPath);
 
-                            process3.StartInfo.FileName = ttsPath;
-                            process3.StartInfo.WorkingDirectory = path + @"\AI数智课堂\Local_AI_Server";
-                            process3.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
+                            ttsProcess.StartInfo.FileName = ttsPath;
+                            ttsProcess.StartInfo.WorkingDirectory = path + @"\AI数智课堂\Local_AI_Server";
+                            ttsProcess.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
 
-                            process3.Start();
+                            ttsProcess.Start();
                         }
 
                         // Hides the launcher once the client has started and restores it when the
@@ -332,7 +332,7 @@ namespace AIEngineLauncher.CustomWidget
 
         /// <summary>
         /// This method is not called in this class. Process_Exited, which it registers, disposes
-        /// process2 and shows the window again unless AutoOpen is missing or "false", compared
+        /// clientProcess and shows the window again unless AutoOpen is missing or "false", compared
         /// case-insensitively.
         /// </summary>
         private void StartAndMonitorProcess(string exeFileName)
@@ -340,21 +340,21 @@ namespace AIEngineLauncher.CustomWidget
             try
             {
                 // 首先启动进程                         
-                process2 = new Process();
+                clientProcess = new Process();
                                             
                 string? aiClientPath = Path.GetDirectoryName(exeFileName);
 
                 Trace.WriteLine("StartAndMonitorProcess---" + exeFileName + "\nWorkingDirectory---" + aiClientPath);
 
-                process2.StartInfo.FileName = exeFileName;
-                process2.StartInfo.WorkingDirectory = aiClientPath; // 添加对应的工作目录
-                process2.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
-                process2.StartInfo.Arguments = "";
+                clientProcess.StartInfo.FileName = exeFileName;
+                clientProcess.StartInfo.WorkingDirectory = aiClientPath; // 添加对应的工作目录
+                clientProcess.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
+                clientProcess.StartInfo.Arguments = "";
 
-                process2.EnableRaisingEvents = true; // 激活进程退出事件
-                process2.Exited += Process_Exited; // 注册退出事件处理程序
+                clientProcess.EnableRaisingEvents = true; // 激活进程退出事件
+                clientProcess.Exited += Process_Exited; // 注册退出事件处理程序
 
-                process2.Start(); // 启动进程
+                clientProcess.Start(); // 启动进程
             }
             catch (Exception ex)
             {
@@ -402,10 +402,10 @@ namespace AIEngineLauncher.CustomWidget
                 finally
                 {
                     // 清理资源
-                    if (process2 != null)
+                    if (clientProcess != null)
                     {
-                        process2.Dispose();
-                        process2 = null;
+                        clientProcess.Dispose();
+                        clientProcess = null;
                     }
                 }
             });
@@ -721,7 +721,7 @@ namespace AIEngineLauncher.CustomWidget
 
             // Refreshing here updates the button text and version line after an install or update
             // finishes.
-            UpdataProgremIsExitst();
+            RefreshInstallState();
         }
 
         private void UserCenterButtonDown(object sender, RoutedEventArgs e)
@@ -756,7 +756,7 @@ namespace AIEngineLauncher.CustomWidget
         private static extern IntPtr ShellExecute(IntPtr hwnd, string lpOperation, string lpFile, string lpParameters, string lpDirectory, int nShowCmd);
     }
 
-    // 定义一个 tool for process new
+    // 新闻条目：上下两行各自的标题、日期和链接
     public struct NewsItem
     {
         public string Title { get; set; }

@@ -23,13 +23,13 @@ namespace AIEngineLauncher.CustomWidget
         }
 
         /// <summary>
-        /// localVer must be set before UpdataProgremIsExitst so the refresh reads the newly chosen
+        /// localVer must be set before RefreshInstallState so the refresh reads the newly chosen
         /// edition.
         /// </summary>
         private void ClickLocalVerButton(object sender, RoutedEventArgs e)
         {
             mainPage.localVer = true;
-            mainPage.UpdataProgremIsExitst();
+            mainPage.RefreshInstallState();
             mainWindow.ChangeBackgroundImage("pack://application:,,,/Source/Image/BackgroundLocal.png");
             mainWindow.CloseUserMenu();
         }
@@ -37,7 +37,7 @@ namespace AIEngineLauncher.CustomWidget
         private void ClickCloudVerButton(object sender, RoutedEventArgs e)
         {
             mainPage.localVer = false;
-            mainPage.UpdataProgremIsExitst();
+            mainPage.RefreshInstallState();
             mainWindow.ChangeBackgroundImage("pack://application:,,,/Source/Image/BackGroundCloud.png");
             mainWindow.CloseUserMenu();
         }
