@@ -28,8 +28,7 @@ public partial class LauncherSettings : UserControl
         if (!string.IsNullOrEmpty(isAutoOpen))
         {
             isAutoOpen = isAutoOpen.ToLower();
-            bool bIsAutoOpen = isAutoOpen == "true" ? true : false;
-            AutoOpenButton.IsChecked = bIsAutoOpen;
+            AutoOpenButton.IsChecked = isAutoOpen == "true";
         }
         else
         {
@@ -40,16 +39,15 @@ public partial class LauncherSettings : UserControl
         if (!string.IsNullOrEmpty(closeWindow))
         {
             closeWindow = closeWindow.ToLower();
-            bool bCloseWindow = closeWindow == "true" ? true : false;
-            mainWindow!.CloseWindow = bCloseWindow;
+            mainWindow!.CloseWindow = closeWindow == "true";
         }
         else
         {
             mainWindow!.CloseWindow = true;
         }
         // 当前选择配置
-        RadioButton1.IsChecked = mainWindow.CloseWindow;
-        RadioButton2.IsChecked = !mainWindow!.CloseWindow;
+        ExitRadioButton.IsChecked = mainWindow.CloseWindow;
+        MinimizeRadioButton.IsChecked = !mainWindow!.CloseWindow;
     }
 
     private void CloseLauncherSettingPage(object sender, RoutedEventArgs e)
@@ -59,7 +57,7 @@ public partial class LauncherSettings : UserControl
 
     private void SaveSetOptions(object sender, RoutedEventArgs e)
     {
-        mainWindow!.CloseWindow = RadioButton1.IsChecked;
+        mainWindow!.CloseWindow = ExitRadioButton.IsChecked;
         mainWindow!.AddConfigItem("CloseWindow", mainWindow!.CloseWindow.ToString());
         mainWindow!.AddConfigItem("AutoOpen", AutoOpenButton.IsChecked.ToString());
         mainWindow!.AddConfigItem("ShellWithSystem", ShellWithSystemButton.IsChecked.ToString());

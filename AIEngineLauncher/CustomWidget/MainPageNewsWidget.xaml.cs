@@ -10,7 +10,6 @@ using Nakama;
 using System.Security.Policy;
 using AIEngineLauncher.CustomWidget;
 using System.Diagnostics;
-using System;
 
 
 namespace AIEngineLauncher.CustomWidget

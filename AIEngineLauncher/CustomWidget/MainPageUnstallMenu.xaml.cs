@@ -38,14 +38,14 @@ namespace AIEngineLauncher.CustomWidget
         private void UninstallMainProgram()
         {
             var mainWindow = Window.GetWindow(mainPage) as MainWindow;
-            string? intallPath = mainWindow.GetConfigValue(mainPage.localVer ? "FilePath" : "C_FilePath");
+            string? installPath = mainWindow.GetConfigValue(mainPage.localVer ? "FilePath" : "C_FilePath");
 
-            if (string.IsNullOrEmpty(intallPath))
+            if (string.IsNullOrEmpty(installPath))
             {
                 return;
             }
 
-            string? fullName = System.IO.Path.Combine(intallPath, mainPage.localVer? "AI数智课堂":"AI数智课堂_C");
+            string? fullName = System.IO.Path.Combine(installPath, mainPage.localVer? "AI数智课堂":"AI数智课堂_C");
 
             Trace.WriteLine(fullName);
 
@@ -73,17 +73,17 @@ namespace AIEngineLauncher.CustomWidget
         {
             var mainWindow = Window.GetWindow(mainPage) as MainWindow;
 
-            string intallPath = mainWindow.GetConfigValue(mainPage.localVer ? "FilePath" : "C_FilePath");
+            string installPath = mainWindow.GetConfigValue(mainPage.localVer ? "FilePath" : "C_FilePath");
 
             // 检查安装路径是否为空
-            if (string.IsNullOrEmpty(intallPath))
+            if (string.IsNullOrEmpty(installPath))
             {
                 MessageBox.Show("目标路径未设置", "错误", MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
 
             // 组合文件夹名
-            string fullPath = System.IO.Path.Combine(intallPath, mainPage.localVer ? "AI数智课堂" : "AI数智课堂_C");
+            string fullPath = System.IO.Path.Combine(installPath, mainPage.localVer ? "AI数智课堂" : "AI数智课堂_C");
 
             // 检查文件夹是否存在
             if (!System.IO.Directory.Exists(fullPath))

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Diagnostics;
-using System;
 
 namespace AIEngineLauncher.CustomWidget
 {
@@ -26,25 +25,23 @@ namespace AIEngineLauncher.CustomWidget
             Trace.WriteLine("Has Clicked In News Framebuffer");
             if (BindUrl != "null")
             {
-                var url = BindUrl;
-
                 // Only absolute http or https links are opened. Any other scheme or a relative
                 // string is logged and ignored before anything reaches the shell.
-                if (!Uri.TryCreate(url, UriKind.Absolute, out Uri? uri) ||
+                if (!Uri.TryCreate(BindUrl, UriKind.Absolute, out Uri? uri) ||
                     (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps))
                 {
-                    Trace.WriteLine("Unsupported news url: " + url);
+                    Trace.WriteLine("Unsupported news url: " + BindUrl);
                     return;
                 }
 
                 try
                 {
-                    var process = new ProcessStartInfo
+                    var startInfo = new ProcessStartInfo
                     {
                         FileName = uri.AbsoluteUri,
                         UseShellExecute = true // 必须为 true，用于打开链接
                     };
-                    Process.Start(process);
+                    Process.Start(startInfo);
                 }
                 catch (Exception ex)
                 {

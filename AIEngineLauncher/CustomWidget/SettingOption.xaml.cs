@@ -68,7 +68,7 @@ namespace AIEngineLauncher.CustomWidget
             SpeechSet?.SetTextContent(settingContent);
         }
         
-        private void MourseLeaveBorder(object sender, MouseEventArgs e)
+        private void MouseLeaveBorder(object sender, MouseEventArgs e)
         {
             OptionBorder.Background = Brushes.Transparent;
         }
