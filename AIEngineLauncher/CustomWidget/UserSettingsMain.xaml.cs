@@ -164,27 +164,27 @@ namespace AIEngineLauncher.CustomWidget
             try
             {
                 // 获取 FilePath 配置项
-                string str = mainPage.localVer ? window.GetConfigValue("FilePath") : window.GetConfigValue("C_FilePath");
-                string strFileRoad = "F:\\Server\\AI数智课堂\\CLient\\T\\Saved\\Logs";
+                string installPath = mainPage.localVer ? window.GetConfigValue("FilePath") : window.GetConfigValue("C_FilePath");
+                string logsPath = "F:\\Server\\AI数智课堂\\CLient\\T\\Saved\\Logs";
 
-                if (!string.IsNullOrEmpty(str))
+                if (!string.IsNullOrEmpty(installPath))
                 {
                     // The folder name depends on localVer, so local and cloud builds keep separate
                     // settings files.
-                    string str2 = mainPage.localVer ? "\\AI数智课堂\\CLient\\T\\Saved\\Logs" : "\\AI数智课堂_C\\CLient\\T\\Saved\\Logs";
-                    strFileRoad = str + str2;
+                    string logsSubPath = mainPage.localVer ? "\\AI数智课堂\\CLient\\T\\Saved\\Logs" : "\\AI数智课堂_C\\CLient\\T\\Saved\\Logs";
+                    logsPath = installPath + logsSubPath;
                 }
                 else
                 {
                     return new UserSettingInfo();
                 }
 
-                string filePath = Path.Combine(strFileRoad, "SettingInfo.json");
+                string filePath = Path.Combine(logsPath, "SettingInfo.json");
 
                 // 如果目录不存在，创建目录
-                if (!Directory.Exists(strFileRoad))
+                if (!Directory.Exists(logsPath))
                 {
-                    Directory.CreateDirectory(strFileRoad);
+                    Directory.CreateDirectory(logsPath);
                 }
                 // 检查文件是否存在
                 if (!File.Exists(filePath))
@@ -200,7 +200,7 @@ namespace AIEngineLauncher.CustomWidget
                     File.WriteAllText(filePath, jsonString);
 
                     // 返回默认设置
-                    return newSettings; ;
+                    return newSettings;
                 }
 
                 // 读取文件内容
@@ -221,18 +221,18 @@ namespace AIEngineLauncher.CustomWidget
         public void SaveJsonStringFile()
         {
             //获取当前用户选择的等级 写入json
-            string str = mainPage.localVer ? window.GetConfigValue("FilePath") : window.GetConfigValue("C_FilePath");
+            string installPath = mainPage.localVer ? window.GetConfigValue("FilePath") : window.GetConfigValue("C_FilePath");
             // A null config path silently skips saving, and the caller still closes the page.
-            if (str == null) return;
+            if (installPath == null) return;
 
-            Trace.WriteLine("SaveJsonStringFilestr---" + str);
+            Trace.WriteLine("SaveJsonStringFilestr---" + installPath);
 
-            string strFileRoad = mainPage.localVer ? "AI数智课堂" : "AI数智课堂_C";
+            string folderName = mainPage.localVer ? "AI数智课堂" : "AI数智课堂_C";
 
-            Trace.WriteLine("SaveJsonStringFileDirName---" + strFileRoad);
+            Trace.WriteLine("SaveJsonStringFileDirName---" + folderName);
 
             // 构造完整路径
-            string dirPath = Path.Combine(str, strFileRoad, "Client", "T", "Saved", "Logs");
+            string dirPath = Path.Combine(installPath, folderName, "Client", "T", "Saved", "Logs");
             Trace.WriteLine("SaveJsonStringFiledirPath---" + dirPath);
             string filePath = Path.Combine(dirPath, "SettingInfo.json");
             Trace.WriteLine("SaveJsonStringFilefileName---" + filePath);
